@@ -1,0 +1,35 @@
+using Peltalix.BrickPuzzle.CodeBase.Boosters;
+using Peltalix.BrickPuzzle.CodeBase.Field.Signals;
+using UnityEngine;
+using Peltalix.DI;
+
+namespace Peltalix.BrickPuzzle.CodeBase.Field.Figures
+{
+    public class BackMoveBoosterView : BoosterView
+    {
+        [Inject] private DropFigureSignal _figureSignals;
+        
+        protected override void Start()
+        {
+            base.Start();
+            _figureSignals.Subscribe(OnDropFigure);
+        }
+
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            _figureSignals.Unsubscribe(OnDropFigure);
+        }
+
+        private void OnDropFigure(DropFigureSignalData figureData)
+        {
+            // Refreshes the displayed amount if the booster count changed since the last update.
+            if(_booster.Amount != _currentAmount) 
+                OnChangeAmount(_booster.Amount);
+            
+            // Only a drop that attached re-evaluates whether the undo button can be pressed.
+            if(figureData.ItsAttach)
+                _button.interactable = _booster.CanActivate();
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Peltalix.BrickPuzzle.CodeBase.Field.Figures.Data
+{
+    public enum FigureListStates
+    {
+        Default,
+        Booster,
+    }
+}

@@ -1,0 +1,8 @@
+namespace Peltalix.BrickPuzzle.CodeBase.Field.Grid.Data
+{
+    public enum LineType
+    {
+        Row,
+        Column,
+    }
+}

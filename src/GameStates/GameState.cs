@@ -1,0 +1,10 @@
+namespace Peltalix.BrickPuzzle.CodeBase.GameStates
+{
+    public enum GameState
+    {
+        Gameplay,
+        Loose,
+        Win,
+        NoMoves,
+    }
+}

@@ -1,0 +1,8 @@
+namespace Peltalix.BrickPuzzle.CodeBase.Particles.Data
+{
+    public enum ParticleType
+    {
+        DestroyLine = 0,
+        Background = 1,
+    }
+}
