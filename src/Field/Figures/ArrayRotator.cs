@@ -8,7 +8,7 @@ namespace Peltalix.BrickPuzzle.CodeBase.Field.Figures
         /// <summary>
         /// Clockwise: a 2x3 input becomes 3x2, and cell [0,0] moves to [0,1].
         /// </summary>
-        public static T[,] Rotate90<T>(T[,] array)
+        public static T[,] Rotate90<T>(this T[,] array)
         {
             int rows = array.GetLength(0);
             int cols = array.GetLength(1);
@@ -28,7 +28,7 @@ namespace Peltalix.BrickPuzzle.CodeBase.Field.Figures
         /// <summary>
         /// Counter-clockwise: in a 2x3 input, cell [0,0] moves to [2,0], the bottom-left corner.
         /// </summary>
-        public static T[,] RotateMinus90<T>(T[,] array)
+        public static T[,] RotateMinus90<T>(this T[,] array)
         {
             int rows = array.GetLength(0);
             int cols = array.GetLength(1);
@@ -48,7 +48,7 @@ namespace Peltalix.BrickPuzzle.CodeBase.Field.Figures
         /// <summary>
         /// The shape is kept. In a 2x3 input, [0,0] goes to [1,2].
         /// </summary>
-        public static T[,] Rotate180<T>(T[,] array)
+        public static T[,] Rotate180<T>(this T[,] array)
         {
             int rows = array.GetLength(0);
             int cols = array.GetLength(1);

@@ -113,7 +113,7 @@ namespace Peltalix.BrickPuzzle.CodeBase.Field.Figures
                 _rotateBoosterSignal.Subscribe(OnActiveRotationMode);
             }
 
-            this.Register(_interactableService);
+            ((IInteractableItem)this).Register(_interactableService);
 
             // isInit leaves the DragAndDropObject state untouched at startup, so only the rotation
             // flag and placeholder icon are reset here.
@@ -135,7 +135,7 @@ namespace Peltalix.BrickPuzzle.CodeBase.Field.Figures
                 _rotateBoosterSignal.Unsubscribe(OnActiveRotationMode);
             }
 
-            this.Unregister(_interactableService);
+            ((IInteractableItem)this).Unregister(_interactableService);
         }
 
         private void OnMouseDown()

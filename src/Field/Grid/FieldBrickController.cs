@@ -261,9 +261,9 @@ namespace Peltalix.BrickPuzzle.CodeBase.Field.Grid
                 }
             }
 
-            // Once the state leaves Game, for example on NoMoves set just above, the grid from the
+            // Once the state leaves Gameplay, for example on NoMoves set just above, the grid from the
             // final move is not saved.
-            if (_gameStateService.GameState == GameState.Game)
+            if (_gameStateService.GameState == GameState.Gameplay)
             {
                 _sessionSaveService.SaveGridStates(gridState);
             }
