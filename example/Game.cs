@@ -132,7 +132,7 @@ namespace Example
             EngineLoop.RunFrame();
             EngineLoop.RunFrame();
             Pointer(grab + new Vector3(delta.x, delta.y), false);
-            Wait(0.2f);
+            Wait(0.3f);
             return "";
         }
 
@@ -244,7 +244,9 @@ namespace Example
                         text.AppendLine($"text {Name(label)}: {label.text}");
                         break;
                     case Image { sprite: not null } image:
-                        text.AppendLine($"image {Name(image)}: {image.sprite.name}");
+                        RectTransform rect = image.rectTransform;
+                        string width = rect.anchorMin.y == rect.anchorMax.y ? "" : $" {rect.anchorMax.x - rect.anchorMin.x:0%}";
+                        text.AppendLine($"image {Name(image)}: {image.sprite.name}{width}");
                         break;
                 }
             }

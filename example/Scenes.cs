@@ -110,9 +110,10 @@ namespace Example
             main.Set("_playInfinity", MakeButton("PlayInfinity", main.transform)).Set("_openLevelPanel", MakeButton("OpenLevelPanel", main.transform));
 
             var level = MakeButton("Level", prefabs);
+            var number = Text("LevelNumber", level.transform);
             var stars = MakeUI("Stars", level.transform);
             level.gameObject.AddComponent<LevelButton>()
-                .Set("_levelNumber", Text("LevelNumber", level.transform))
+                .Set("_levelNumber", number)
                 .Set("_starsContainer", stars)
                 .Set("_lockContainer", MakeUI("Lock", level.transform))
                 .Set("_stars", Enumerable.Range(0, 3).Select(i => MakeUI("Star" + i, stars.transform, typeof(Image)).GetComponent<Image>()).ToArray())
@@ -250,6 +251,9 @@ namespace Example
             Skinned<SkinChangerImage>(MakeUI("LineBackground", level.transform, typeof(Image)), SkinType.ProgressLineBackground);
             var fill = MakeUI("FillLine", level.transform, typeof(Image), typeof(SkinChangerColor));
             Skinned<SkinChangerColor>(fill, SkinType.ProgressLineColor);
+            fill.GetComponent<Image>().sprite = new Sprite { name = "Line" };
+            ((RectTransform)fill.transform).anchorMin = new Vector2(0, 0);
+            ((RectTransform)fill.transform).anchorMax = new Vector2(0, 1);
             level.GetComponent<ScoreLine>()
                 .Set("_firstStar", Star("FirstStar", level.transform))
                 .Set("_secondStar", Star("SecondStar", level.transform))

@@ -54,10 +54,10 @@ namespace Peltalix.BrickPuzzle.CodeBase.Score
         public void Initialize()
         {
             _sessionSaveService.OnLoadSave += LoadSave;
-            // The session score is loaded before the stored best, so it may first raise the best
-            // score, which the stored value then overwrites.
-            LoadSave();
+            // The stored best is loaded before the session score, which raises it only when
+            // higher; loaded after, the session score would already have overwritten it.
             MaxScore = PlayerPrefs.GetInt("MaxScore", 0);
+            LoadSave();
         }
         
         private void LoadSave(bool instant = false)
