@@ -44,7 +44,7 @@ namespace Example
             SceneManager.AddScene(0, BuildMenu);
             SceneManager.AddScene(1, BuildGameplay);
             SceneManager.LoadScene(0);
-            EngineLoop.RunFrame();
+            Wait(0.1f);
         }
 
         /// <summary>

@@ -45,6 +45,7 @@ namespace Example
 
         private DIContainer _projectContainer;
 
+        public DIContainer SceneContainer { get; private set; }
         public SoundManager Sound { get; private set; }
         public string Scene { get; private set; }
         public FieldGrid Field { get; private set; }
@@ -274,9 +275,9 @@ namespace Example
         /// <summary>
         /// Runs the installer into its container, injects the scene, then wakes it, as a scene's DI context does.
         /// </summary>
-        private static void Install(MonoInstaller installer, DIContainer container, GameObject root)
+        private void Install(MonoInstaller installer, DIContainer container, GameObject root)
         {
-            installer.Container = container;
+            SceneContainer = installer.Container = container;
             installer.Register();
             container.ResolveAll();
             container.InjectGameObject(root);

@@ -331,9 +331,10 @@ namespace Peltalix.BrickPuzzle.CodeBase.Field.Figures
                 
                 figure.transform.ToTransform(0.5f).ToScale(defaultScale).ToRotate(newRotation).SetEasy(Easy.SpringOut).OnComplete(() =>
                 {
-                    // The save is updated only after the animation, so the save made by OnRotate
-                    // still holds the previous direction.
+                    // The save is updated only after the animation; the save made by OnRotate still
+                    // holds the previous direction, so it is written again here.
                     UpdateFigureSave(figure, isTempFigure, index, RotateDirection.Right);
+                    SaveFigures();
                     CheckStates();
                     _interactableService.SetState(true);
                 });
