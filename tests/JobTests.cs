@@ -155,9 +155,10 @@ namespace BrickPuzzle.Tests
         {
             using var play = new Play(Play.Session(-1, 0, 0, Rows("..######", "..######"), "O2", "I2", "I3"));
             play.Run("click PlayInfinity", "wait 1", "drag slot0 0 0", "wait 1", "click Pause", "click Reload", "wait 1");
+            new SessionSaveService(-1).SaveSessionSave(Play.Session(-1, 100, 0, Empty, "I2"));
             play.Restart();
             string screen = play.Run("click PlayInfinity", "wait 1", "show");
-            Assert.Contains("text ScoreText: 0", screen);
+            Assert.Contains("text ScoreText: 100", screen);
             Assert.Contains("text BestScoreText: 240", screen);
         }
 
