@@ -87,13 +87,17 @@ namespace Example
                     button.OnPointerClick(new PointerEventData());
                     Wait(0.2f);
                     return true;
-                case "tap" when words.Length == 2 && FigureIn(words[1]) is Figure tapped:
+                case "tap" or "drag" when FigureIn(words.ElementAtOrDefault(1)) == null:
+                    output.WriteLine($"no figure in {words.ElementAtOrDefault(1)}");
+                    return true;
+                case "tap" when words.Length == 2:
+                    Figure tapped = FigureIn(words[1]);
                     Pointer(tapped.transform.position, true);
                     EngineLoop.RunFrame();
                     Pointer(tapped.transform.position, false);
                     Wait(0.7f);
                     return true;
-                case "drag" when words.Length is 3 or 4 && FigureIn(words[1]) != null:
+                case "drag" when words.Length is 3 or 4:
                     output.Write(Drag(words));
                     return true;
             }

@@ -20,8 +20,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider { get; internal set; }
-        public float distance { get; internal set; }
-        public Transform transform => collider.transform;
     }
 
     public class Collider : Component
@@ -89,7 +87,7 @@ namespace UnityEngine
                 if (collider.enabled && collider.Raycast(ray, out float distance) && distance <= best)
                 {
                     best = distance;
-                    hitInfo = new RaycastHit { collider = collider, distance = distance };
+                    hitInfo = new RaycastHit { collider = collider };
                 }
             }
 
@@ -148,7 +146,6 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static void Log(object message) => Console.Error.WriteLine(message);
         public static void LogWarning(object message) => Console.Error.WriteLine("Warning: " + message);
         public static void LogError(object message) => Console.Error.WriteLine("Error: " + message);
         public static void LogException(Exception exception) => Console.Error.WriteLine("Exception: " + exception);

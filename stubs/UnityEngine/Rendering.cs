@@ -96,12 +96,6 @@ namespace UnityEngine
                 _system = system;
             }
 
-            public float duration
-            {
-                get => _system._duration;
-                set => _system._duration = value;
-            }
-
             public bool loop
             {
                 get => _system._loop;

@@ -25,8 +25,6 @@ namespace UnityEngine
 
         public Transform root => _parent == null ? this : _parent.root;
 
-        public int childCount => _children.Count;
-
         public Vector3 position
         {
             get => _parent == null ? localPosition : _parent.TransformPoint(localPosition);
@@ -86,8 +84,6 @@ namespace UnityEngine
         }
 
         public int GetSiblingIndex() => _parent == null ? 0 : _parent._children.IndexOf(this);
-
-        public Transform GetChild(int index) => _children[index];
 
         public IEnumerator GetEnumerator() => _children.ToArray().GetEnumerator();
 
