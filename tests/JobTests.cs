@@ -197,10 +197,13 @@ namespace BrickPuzzle.Tests
         public void LevelCard_ShowsNumberGoalAndStarsThenClosesOrPlays()
         {
             using var play = new Play();
+            new GlobalSavesService().AddSaveLevel(new LevelSave(0, 250));
+            play.Restart();
             string screen = play.Run("click OpenLevelPanel", "click Level 0", "show");
             Assert.Contains("window SelectLevelPopup", screen);
             Assert.Contains("text LevelNumber: LEVEL 1", screen);
             Assert.Contains("text Goal: GOAL: 400", screen);
+            Assert.Equal(2, screen.Substring(screen.IndexOf("SelectLevelPopup")).Split("StarFill").Length - 1);
             Assert.DoesNotContain("SelectLevelPopup", play.Run("click Exit", "show"));
             screen = play.Run("click Level 0", "click Play", "wait 1", "show");
             Assert.Contains("text Title: Level 1", screen);
