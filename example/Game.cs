@@ -53,8 +53,19 @@ namespace Example
         public void Run(TextReader input, TextWriter output)
         {
             string line;
-            while ((line = input.ReadLine()) != null && Execute(line, output))
+            while ((line = input.ReadLine()) != null)
             {
+                try
+                {
+                    if (!Execute(line, output))
+                    {
+                        break;
+                    }
+                }
+                catch (Exception e)
+                {
+                    output.WriteLine($"error: {e.Message}");
+                }
             }
 
             PlayerPrefs.Save();

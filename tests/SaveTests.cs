@@ -10,6 +10,7 @@ using Peltalix.BrickPuzzle.CodeBase.Levels.Data;
 using Peltalix.BrickPuzzle.CodeBase.WebGLHelpers;
 using Peltalix.DI;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace BrickPuzzle.Tests
@@ -85,6 +86,20 @@ namespace BrickPuzzle.Tests
             Session(-1).SaveScore(7);
             Session(-1, GameState.Loose).SaveScore(99);
             Assert.Equal(7, Session(-1).CurrentSessionSave.Score);
+        }
+
+        [Fact]
+        public void ASaveForAnotherLevel_IsDiscardedForTheLayout()
+        {
+            using var play = new Play(Play.Session(0, 0, 0, JobTests.Holes, "I2"));
+            var preferences = play.Resolve<GameplayPreferencesModel>();
+            preferences.IsInfinity = true;
+            preferences.LevelNumber = 0;
+            SceneManager.LoadScene(1);
+            play.Run("wait 1");
+
+            Assert.Equal(Enumerable.Repeat("........", 8), play.Board());
+            Assert.DoesNotContain(play.Resolve<SessionSaveService>().GetSaves(), s => s.LevelNumber == 0);
         }
 
         [Theory]

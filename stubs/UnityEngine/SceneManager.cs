@@ -22,7 +22,14 @@ namespace UnityEngine.SceneManagement
             if (_pending is not int index) return;
             _pending = null;
             EngineLoop.UnloadScene();
-            Builders[index]();
+            try
+            {
+                Builders[index]();
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
         }
     }
 }

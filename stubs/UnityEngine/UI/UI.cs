@@ -47,11 +47,19 @@ namespace UnityEngine.UI
         public ButtonClickedEvent onClick { get; } = new();
 
         /// <summary>
-        /// As in Unity, a tap does nothing on an inactive or non-interactable button.
+        /// As in Unity, a tap does nothing on an inactive or non-interactable button, and a
+        /// listener's exception is logged.
         /// </summary>
         public void OnPointerClick(PointerEventData eventData)
         {
-            if (isActiveAndEnabled && interactable) onClick.Invoke();
+            try
+            {
+                if (isActiveAndEnabled && interactable) onClick.Invoke();
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
         }
 
         public class ButtonClickedEvent
