@@ -193,17 +193,18 @@ namespace Example
             Field = Make("FieldGrid", root.transform, typeof(FieldGrid)).GetComponent<FieldGrid>();
             Field.transform.position = new Vector3(0, 2f);
             Field.Set("_field", Make("Field", Field.transform).transform).Set("_itemPrefab", cell.GetComponent<FieldGridItem>());
+            var canvas = MakeUI("Canvas", root.transform).transform;
+            Skinned<SkinChangerImage>(MakeUI("Background", canvas, typeof(Image)), SkinType.Background);
+            // The moves view starts before the controller, which announces a resumed level's moves left at once.
+            var moves = MakeUI("Moves", canvas, typeof(MovesCountEnable), typeof(MovesCountView));
+            moves.GetComponent<MovesCountView>().Set("_movesCountText", Text("MovesCount", moves.transform));
             var controller = Make("FieldBrickController", root.transform, typeof(FieldBrickController)).GetComponent<FieldBrickController>()
                 .Set("_brickPrefab", brick.GetComponent<Brick>());
 
-            var canvas = MakeUI("Canvas", root.transform).transform;
-            Skinned<SkinChangerImage>(MakeUI("Background", canvas, typeof(Image)), SkinType.Background);
             var scoreHandler = Make("ScoreHandler", root.transform, typeof(ScoreHandler)).GetComponent<ScoreHandler>()
                 .Set("_comboParent", MakeUI("Combo", canvas).transform);
             BuildHeader(canvas);
 
-            var moves = MakeUI("Moves", canvas, typeof(MovesCountEnable), typeof(MovesCountView));
-            moves.GetComponent<MovesCountView>().Set("_movesCountText", Text("MovesCount", moves.transform));
             foreach (BoosterType type in Enum.GetValues<BoosterType>())
             {
                 var button = MakeButton(type.ToString(), canvas);

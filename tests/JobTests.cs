@@ -174,6 +174,10 @@ namespace BrickPuzzle.Tests
             Assert.Equal(before, State(play.Run("click Pause", "click Exit", "click PlayInfinity", "wait 1", "show")));
             play.Restart();
             Assert.Equal(before, State(play.Run("click PlayInfinity", "wait 1", "show")));
+
+            using var level = new Play(seed: 3);
+            level.Run("click OpenLevelPanel", "click Level 0", "click Play", "wait 1", "drag slot0 7 0", "wait 1", "drag slot1 0 0", "wait 1", "click Pause", "click Exit", "wait 1");
+            Assert.Contains("text MovesCount: 10", level.Run("click OpenLevelPanel", "click Level 0", "click Play", "wait 1", "show"));
         }
 
         [Fact]
