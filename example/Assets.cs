@@ -19,7 +19,7 @@ namespace Example
         private static readonly JsonSerializerSettings Settings = new()
         {
             ContractResolver = new SerializedFieldsResolver(),
-            Converters = { new StringEnumConverter() },
+            Converters = { new StringEnumConverter(), new SpriteConverter() },
         };
 
         /// <summary>
@@ -66,6 +66,17 @@ namespace Example
             }
 
             throw new MissingFieldException(target.GetType().Name, field);
+        }
+
+        /// <summary>
+        /// A sprite in a data file is the name of its art. Unity would load that art; a blank Sprite of that name stands for it.
+        /// </summary>
+        private class SpriteConverter : JsonConverter<Sprite>
+        {
+            public override Sprite ReadJson(JsonReader reader, Type objectType, Sprite existingValue, bool hasExistingValue, JsonSerializer serializer) =>
+                reader.Value is string name ? new Sprite { name = name } : null;
+
+            public override void WriteJson(JsonWriter writer, Sprite value, JsonSerializer serializer) => writer.WriteValue(value?.name);
         }
 
         /// <summary>

@@ -320,15 +320,12 @@ namespace BrickPuzzle.Tests
         {
             using var play = new Play();
             var skin = play.Resolve<SkinRepository>().SkinData[0];
-            skin.Brick.Sprite = new Sprite { name = "BrickArt" };
-            skin.EmptyBrick.Sprite = new Sprite { name = "CellArt" };
-            skin.Background.Sprite = new Sprite { name = "BackgroundArt" };
             play.Run("click PlayInfinity", "wait 1", "drag slot0 0 0");
 
             var cell = (FieldGridItem)play.Game.Field.GridItems[0, 0];
-            Assert.Equal("CellArt", cell.Sprite.sprite.name);
-            Assert.Equal("BrickArt", cell.Brick.Sprite.sprite.name);
-            Assert.Contains(Object.FindObjectsOfType<Image>(), i => i.name == "Background" && i.sprite.name == "BackgroundArt");
+            Assert.Equal("EmptyBrick", cell.Sprite.sprite.name);
+            Assert.Equal("Brick", cell.Brick.Sprite.sprite.name);
+            Assert.Contains(Object.FindObjectsOfType<Image>(), i => i.name == "Background" && i.sprite.name == "Background");
             Assert.Equal(skin.FontsIconColor.Color, Object.FindObjectsOfType<TMP_Text>().First(t => t.name == "Title").color);
         }
 
