@@ -178,6 +178,11 @@ namespace BrickPuzzle.Tests
             using var level = new Play(seed: 3);
             level.Run("click OpenLevelPanel", "click Level 0", "click Play", "wait 1", "drag slot0 7 0", "wait 1", "drag slot1 0 0", "wait 1", "click Pause", "click Exit", "wait 1");
             Assert.Contains("text MovesCount: 10", level.Run("click OpenLevelPanel", "click Level 0", "click Play", "wait 1", "show"));
+
+            // An unknown saved figure deals a new three, and only those are saved.
+            using var unknown = new Play(Play.Session(-1, 0, 0, Empty, "I2", "Nope", "I3"));
+            unknown.Run("click PlayInfinity", "wait 1");
+            Assert.Equal(3, unknown.Resolve<SessionSaveService>().CurrentSessionSave.FiguresList.Length);
         }
 
         [Fact]

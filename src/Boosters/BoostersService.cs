@@ -32,11 +32,12 @@ namespace Peltalix.BrickPuzzle.CodeBase.Boosters
                 // default values.
                 var save = boostersSaveData?.FirstOrDefault(s => s.Type == data.Type);
                 // The linked type must derive from Booster and have a public parameterless
-                // constructor; otherwise `as` yields null.
+                // constructor; otherwise `as` yields null and the entry is skipped.
                 var newBooster = Activator.CreateInstance(data.Type.GetLinkedType()) as Booster;
                 if (newBooster == null)
                 {
                     Debug.LogError($"Booster {data.Type} not found");
+                    continue;
                 }
                 // Injection happens before Initialize, so an overriding Initialize can use the
                 // injected fields.

@@ -122,9 +122,8 @@ namespace Peltalix.BrickPuzzle.CodeBase.GameStates
                 if (sessionSave != null)
                 {
                     CurrentSessionSave = sessionSave;
-                    // Calls the base Save without arguments, unlike SaveSessionSave, so the popped
-                    // session is not merged into the per-level list here.
-                    Save();
+                    // Merges the popped session into the per-level list, so the undo is persisted.
+                    SaveSessionSave(sessionSave);
                     OnLoadSave?.Invoke(instant);
                 }
             }

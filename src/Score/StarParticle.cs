@@ -47,13 +47,14 @@ namespace Peltalix.BrickPuzzle.CodeBase.Score
         
         public void Play()
         {
-            // Only the latest burst is tracked; a new Play before the previous finishes leaves the
-            // earlier particles to that burst's own coroutine, which sees the new lists.
-            _particles.Clear();
-            _tweens.Clear();
+            // Each burst gets lists of its own, so a new Play before the previous finishes leaves
+            // the earlier particles to that burst's own coroutine.
+            _particles = new List<Transform>();
+            _tweens = new List<Tween>();
 
-            // GetAmount is rerolled on every loop check, so the count is not one fixed draw.
-            for (int i = 0; i < GetAmount(); i++)
+            // The count is drawn once per burst.
+            int amount = GetAmount();
+            for (int i = 0; i < amount; i++)
             {
                 GameObject inst = Instantiate(_particle, transform);
                 _particles.Add(inst.transform);
@@ -93,18 +94,20 @@ namespace Peltalix.BrickPuzzle.CodeBase.Score
 
         private IEnumerator DestroyParticles(float duration)
         {
+            List<Transform> particles = _particles;
+            List<Tween> tweens = _tweens;
             yield return new WaitForSeconds(duration+0.01f);
 
-            Stop();
+            Stop(particles, tweens);
         }
 
-        private void Stop()
+        private void Stop(List<Transform> particles, List<Tween> tweens)
         {
-            for (int i = 0; i < _particles.Count; i++)
+            for (int i = 0; i < particles.Count; i++)
             {
-                _tweens[i].Stop(false);
+                tweens[i].Stop(false);
                 
-                Destroy(_particles[i].gameObject);
+                Destroy(particles[i].gameObject);
             }
         }
         

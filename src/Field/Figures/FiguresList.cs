@@ -124,10 +124,9 @@ namespace Peltalix.BrickPuzzle.CodeBase.Field.Figures
                 return;
             }
             
-            // Compares as sets: duplicates are ignored, so two pieces swapping directions counts
-            // as no change.
-            if (figuresDirections.Except(_tempRotateDirections).Any()
-                || _tempRotateDirections.Except(figuresDirections).Any())
+            // Compares piece by piece, so a piece turned into a direction another piece has
+            // still counts as a change.
+            if (!figuresDirections.SequenceEqual(_tempRotateDirections))
             {
                 _changeAmountBoosterSignal.Fire(BoosterType.Rotate, -1);
             }
@@ -240,6 +239,7 @@ namespace Peltalix.BrickPuzzle.CodeBase.Field.Figures
                 }
             }
             _figures.Clear();
+            _figuresSaves.Clear();
         }
 
         private FigureData GetRandomFigureData()

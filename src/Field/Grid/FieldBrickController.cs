@@ -16,6 +16,7 @@ using Peltalix.BrickPuzzle.CodeBase.Interactables;
 using Peltalix.DI;
 using System;
 using System.Collections;
+using System.Linq;
 using UnityEngine;
 
 namespace Peltalix.BrickPuzzle.CodeBase.Field.Grid
@@ -293,9 +294,9 @@ namespace Peltalix.BrickPuzzle.CodeBase.Field.Grid
                 }
             }
 
-            // Divides by the full line length, null items included, so any null items pull the
-            // average toward the world origin.
-            Vector3 avgPosition = totalPosition / line.Length;
+            // Divides by the items present, so missing cells do not pull the average toward the
+            // world origin.
+            Vector3 avgPosition = totalPosition / line.Count(item => item != null);
 
             // A row effect is one cell wide and spans the line, and a column the reverse. With
             // Size 1, spacing 0.1 and 8 cells, the long side is 1.1 × 8 = 8.8.
