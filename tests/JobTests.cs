@@ -289,6 +289,9 @@ namespace BrickPuzzle.Tests
             string screen = play.Run("click BackMove", "wait 1", "show");
             Assert.Equal(State(before), State(screen));
             Assert.Contains("button BackMove (off)\ntext Amount: 2", screen);
+
+            // A drop back to its slot pushes a checkpoint too, so the button turns on again.
+            Assert.Contains("button BackMove (on)", play.Run("drag slot0 0 2", "wait 1", "show"));
         }
 
         [Fact]

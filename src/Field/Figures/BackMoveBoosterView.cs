@@ -27,9 +27,9 @@ namespace Peltalix.BrickPuzzle.CodeBase.Field.Figures
             if(_booster.Amount != _currentAmount) 
                 OnChangeAmount(_booster.Amount);
             
-            // Only a drop that attached re-evaluates whether the undo button can be pressed.
-            if(figureData.ItsAttach)
-                _button.interactable = _booster.CanActivate();
+            // Every drop pushed a checkpoint, the one back to its slot too, so each re-evaluates
+            // whether the undo button can be pressed.
+            _button.interactable = _booster.CanActivate();
         }
     }
 }
