@@ -43,7 +43,7 @@ namespace Peltalix.BrickPuzzle.CodeBase.Field.Figures
         private RotateBoosterSignal _rotateBoosterSignal;
 
         [Inject]
-        private DropFigureSignal _figureSignals;
+        private DropFigureSignal _dropFigureSignal;
 
         [Inject]
         private StartDragFigureSignal _startDragFigureSignal;
@@ -208,7 +208,7 @@ namespace Peltalix.BrickPuzzle.CodeBase.Field.Figures
         public Vector3 GetScaleInPlace()
         {
             // For example, an aspect scale of 1.25 gives a uniform scale of 0.8 × 1.25 = 1.0.
-            return Vector3.one * (0.8f * _aspectRatioScaler.GetScale());
+            return Vector3.one * (FiguresConstants.FigureInPlaceSizeMultiplier * _aspectRatioScaler.GetScale());
         }
 
         public void SetPlaceFigure(FigurePlaceholder place)
@@ -347,7 +347,7 @@ namespace Peltalix.BrickPuzzle.CodeBase.Field.Figures
                 if (hit.collider.TryGetComponent<TempFigurePlaceholder>(out var holder) && holder.HasFigure == false)
                 {
                     holder.AttachFigure(this);
-                    _figureSignals?.Fire(
+                    _dropFigureSignal?.Fire(
                         new DropFigureSignalData(this, true));
                     FigurePlaceholder = holder;
 
@@ -373,7 +373,7 @@ namespace Peltalix.BrickPuzzle.CodeBase.Field.Figures
 
 
                 _sessionSaveService.AddCheckpoint();
-                _figureSignals?.Fire(new DropFigureSignalData(this, true));
+                _dropFigureSignal?.Fire(new DropFigureSignalData(this, true));
 
                 FigurePlaceholder = null;
                 OnDrop?.Invoke(this);
@@ -390,7 +390,7 @@ namespace Peltalix.BrickPuzzle.CodeBase.Field.Figures
                 {
                     _sessionSaveService.AddCheckpoint();
                     FigurePlaceholder.AttachFigure(this, false);
-                    _figureSignals?.Fire(new DropFigureSignalData(this, false));
+                    _dropFigureSignal?.Fire(new DropFigureSignalData(this, false));
                 }
             }
 
@@ -466,9 +466,9 @@ namespace Peltalix.BrickPuzzle.CodeBase.Field.Figures
 
             var figureSize = figureMax - figureMin;
 
-            // The 0.8 × aspect scale matches GetScaleInPlace, and the extra 2.5 enlarges the
-            // collider beyond it.
-            figureSize *= 0.8f * _aspectRatioScaler.GetScale() * 2.5f;
+            // The in-place size × aspect scale matches GetScaleInPlace, and the collider multiplier
+            // enlarges the collider beyond it.
+            figureSize *= FiguresConstants.FigureInPlaceSizeMultiplier * _aspectRatioScaler.GetScale() * FiguresConstants.SizeColliderMultiplier;
 
             // A quarter turn swaps width and height so the collider follows the rotated figure.
             if (rotateDirection == RotateDirection.Left || rotateDirection == RotateDirection.Right)
