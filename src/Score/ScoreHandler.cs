@@ -54,10 +54,10 @@ namespace Peltalix.BrickPuzzle.CodeBase.Score
             _scoreService.OnChangeMaxScore -= OnChangeMaxScore;
         }
 
-        private void OnAttachFigure(int amountList, Vector3 destroyedPosition)
+        private void OnAttachFigure(int amountBrokenLine, Vector3 destroyedPosition)
         {
             // A placement that clears nothing resets the combo streak.
-            if (amountList == 0)
+            if (amountBrokenLine == 0)
             {
                 _comboAmount = 0;
                 return;
@@ -66,7 +66,7 @@ namespace Peltalix.BrickPuzzle.CodeBase.Score
             
             // The combo counts cleared lines across consecutive clearing placements, not
             // placements.
-            _comboAmount += amountList;
+            _comboAmount += amountBrokenLine;
 
             float multiplier = 0;
             
@@ -94,7 +94,7 @@ namespace Peltalix.BrickPuzzle.CodeBase.Score
 
             // Example: two lines at once with no streak give combo 2, (2*0.1+1)*100*2 = 240; a
             // single line alone gives 100.
-            _scoreService.Score += (int)((_comboAmount * multiplier + 1) * LineScore * amountList);
+            _scoreService.Score += (int)((_comboAmount * multiplier + 1) * LineScore * amountBrokenLine);
         }
     }
 }

@@ -7,18 +7,18 @@ namespace Peltalix.BrickPuzzle.CodeBase.Field.Figures
 {
     public class BackMoveBoosterView : BoosterView
     {
-        [Inject] private DropFigureSignal _figureSignals;
+        [Inject] private DropFigureSignal _dropFigureSignal;
         
         protected override void Start()
         {
             base.Start();
-            _figureSignals.Subscribe(OnDropFigure);
+            _dropFigureSignal.Subscribe(OnDropFigure);
         }
 
         protected override void OnDestroy()
         {
             base.OnDestroy();
-            _figureSignals.Unsubscribe(OnDropFigure);
+            _dropFigureSignal.Unsubscribe(OnDropFigure);
         }
 
         private void OnDropFigure(DropFigureSignalData figureData)

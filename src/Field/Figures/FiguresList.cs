@@ -82,16 +82,16 @@ namespace Peltalix.BrickPuzzle.CodeBase.Field.Figures
 
             foreach (var figure in _figures.Where(f => f != null))
             {
-                var fitCan = _fieldGrid.CanPlaceFigureAnywhere(figure.Grid);
-                figure.SetNotPlaceState(fitCan);
-                if (fitCan) loss = false;
+                var canFit = _fieldGrid.CanPlaceFigureAnywhere(figure.Grid);
+                figure.SetNotPlaceState(canFit);
+                if (canFit) loss = false;
             }
             
             if (_figureInTempPlace != null)
             {
-                var fitCan = _fieldGrid.CanPlaceFigureAnywhere(_figureInTempPlace.Grid);
-                _figureInTempPlace.SetNotPlaceState(fitCan);
-                if (fitCan) loss = false;
+                var canFit = _fieldGrid.CanPlaceFigureAnywhere(_figureInTempPlace.Grid);
+                _figureInTempPlace.SetNotPlaceState(canFit);
+                if (canFit) loss = false;
             }
 
             // A single remaining piece with an empty holding slot never counts as a loss here.

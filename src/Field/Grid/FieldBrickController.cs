@@ -47,7 +47,7 @@ namespace Peltalix.BrickPuzzle.CodeBase.Field.Grid
         [Inject] private ParticlesController _particlesController;
         [Inject] private SkinService _skinService;
         [Inject] private InteractableService _interactableService;
-        [Inject] private DropFigureSignal _figureSignals;
+        [Inject] private DropFigureSignal _dropFigureSignal;
         [Inject] private SoundManager _soundManager;
         
         [SerializeField] private Brick _brickPrefab;
@@ -61,7 +61,7 @@ namespace Peltalix.BrickPuzzle.CodeBase.Field.Grid
             _fieldGrid.OnAttachFigure += OnAttachFigure;
             // Undo (LoadCheckpoint) and first load both rebuild the field through Initialize.
             _sessionSaveService.OnLoadSave += Initialize;
-            _figureSignals.Subscribe(OnDropFigure);
+            _dropFigureSignal.Subscribe(OnDropFigure);
 
             Initialize(false);
         }
@@ -70,7 +70,7 @@ namespace Peltalix.BrickPuzzle.CodeBase.Field.Grid
             _fieldGrid.OnFullLine -= OnFullLineGrid;
             _fieldGrid.OnAttachFigure -= OnAttachFigure;
             _sessionSaveService.OnLoadSave -= Initialize;
-            _figureSignals.Unsubscribe(OnDropFigure);
+            _dropFigureSignal.Unsubscribe(OnDropFigure);
 
         }
         
@@ -276,10 +276,10 @@ namespace Peltalix.BrickPuzzle.CodeBase.Field.Grid
             _soundManager.Play(SoundType.BrockLine);
             SpawnParticle(line, lineType);
             
-            foreach (var t in line)
+            foreach (var gridItem in line)
             {
-                if (t != null)
-                    t.TryDestroyBrick();
+                if (gridItem != null)
+                    gridItem.TryDestroyBrick();
             }
         }
 

@@ -30,7 +30,7 @@ namespace Peltalix.BrickPuzzle.CodeBase.Field.Grid
         /// <summary>
         /// Checks again on each change, because the limit may turn into -1 after Start.
         /// </summary>
-        private void OnChangeMoves(int obj)
+        private void OnChangeMoves(int movesLost)
         {
             if (_movesCounter.MoveLimit == -1)
             {
