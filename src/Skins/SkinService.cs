@@ -2,6 +2,7 @@ using Peltalix.BrickPuzzle.CodeBase.Skins.Data;
 using Peltalix.DI;
 using Peltalix.DI.Interfaces;
 using System;
+using System.Linq;
 using System.Reflection;
 
 namespace Peltalix.BrickPuzzle.CodeBase.Skins
@@ -19,7 +20,7 @@ namespace Peltalix.BrickPuzzle.CodeBase.Skins
         {
             // Throws if no skin in the repository has an Id equal to SelectedSkin, or if the list
             // is empty; runs once, so later changes to SelectedSkin are not picked up.
-            _selectedSkin = System.Linq.Enumerable.First(_skinRepository.SkinData, s => s.Id == _skinRepository.SelectedSkin);
+            _selectedSkin = _skinRepository.SkinData.First(s => s.Id == _skinRepository.SelectedSkin);
         }
 
         public TSkin GetSelectedSkin<TSkin>(SkinType skinType)

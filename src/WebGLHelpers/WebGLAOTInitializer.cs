@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Newtonsoft.Json;
 using Peltalix.BrickPuzzle.CodeBase.Field.Figures.Data;
 using Peltalix.BrickPuzzle.CodeBase.GameStates.Data;
@@ -72,7 +73,7 @@ namespace Peltalix.BrickPuzzle.CodeBase.WebGLHelpers
             sessionSaveList.FindIndex(x => x != null);
             // FindIndex, FirstOrDefault and ToArray are called on the empty list only to reference
             // these generic methods; results are discarded.
-            System.Linq.Enumerable.FirstOrDefault(sessionSaveList);
+            sessionSaveList.FirstOrDefault();
             sessionSaveList.ToArray();
         }
     }

@@ -23,10 +23,9 @@ namespace Peltalix.BrickPuzzle.CodeBase.Skins.Base
             ApplySkin(selectedSkin);
         }
 
-        private void ApplySkin(SkinData skin)
+        private void ApplySkin(TSkin skin)
         {
-            // Cannot be null here because GetSelectedSkin already throws on a type mismatch.
-            ApplySkinInternal(skin as TSkin);
+            ApplySkinInternal(skin);
         }
 
         protected abstract void InitGraphic();
