@@ -14,7 +14,7 @@ using Xunit;
 namespace BrickPuzzle.Tests
 {
     /// <summary>
-    /// One short test a job of ../shared/JOBS.md, through the program's own start and commands.
+    /// One short test for each job the game offers, through the program's own start and commands.
     /// </summary>
     public class JobTests
     {
